@@ -78,11 +78,9 @@ namespace UnityEngine
     {
         public Rect rect { get; private set; }
 
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D theTexture, Rect theRect, Vector2 thePivot, float thePixelsPerUnit, uint theExtrude, SpriteMeshType theMeshType)
         {
-            return new Sprite { texture = theTexture, rect = theRect };
+            return new Sprite { rect = theRect };
         }
     }
 

@@ -47,7 +47,7 @@ namespace UnityEngine.UI
                 text = theText;
             }
 
-            public string text { get; set; }
+            public string text { get; }
         }
 
         public class DropdownEvent
