@@ -96,7 +96,8 @@ static class Program
         GameObject theInfo = Make("Info", null, true);
         GameObject theInfoPanel = Make("InfoPanel", theInfo, false);
         theInfoPanel.transform.localPosition = new Vector3(0f, -280f, 0f);
-        Set(theInfo.AddComponent<InfoManager>(), "itsTextField", theInfoPanel.AddComponent<Text>(), "itsPanel", theInfoPanel, "itsMessage", theMessagePanel);
+        InfoManager theInfoManager = theInfo.AddComponent<InfoManager>();
+        Set(theInfoManager, "itsTextField", theInfoPanel.AddComponent<Text>(), "itsPanel", theInfoPanel, "itsMessage", theMessagePanel);
 
         GameObject theSetting = Make("SettingCanvas", null, false);
         SettingManager theSettingManager = theSetting.AddComponent<SettingManager>();
@@ -125,9 +126,9 @@ static class Program
         Control<Button>("closehelp", theHelp).onClick.AddListener(theHelpManager.CloseHelp);
         Set(theHelpManager, "itsMasterController", theController, "itsHelpField", Make("HelpText", theHelp, true).AddComponent<Text>(), "itsPageButton", thePages, "itsHelpText", theTexts);
 
-        Set(theController, "itsClockDisplay", theClockDisplay, "itsInfoManager", theInfo.GetComponent<InfoManager>(), "itsSettingCanvas", theSetting, "itsHelpCanvas", theHelp,
+        Set(theController, "itsClockDisplay", theClockDisplay, "itsInfoManager", theInfoManager, "itsSettingCanvas", theSetting, "itsHelpCanvas", theHelp,
             "itsMessageCanvas", theMessage, "itsSlideObject", theSlide, "itsTitleSprite", Blank("title", 640, 360), "itsAbsentSprite", Blank("absent", 320, 240));
-        Set(theFileAccess, "itsInfoManager", theInfo.GetComponent<InfoManager>());
+        Set(theFileAccess, "itsInfoManager", theInfoManager);
     }
 
     // Missing art: a blank placeholder of that size.
