@@ -63,5 +63,8 @@ public class SlideTests
 
         Assert.Contains("InfoPanel: text \"3 files / ", theShow);
         Assert.Equal(new[] { "40x40@0,0", "50x60@0,0", "absent" }, Slides(theShow).Where(theSlide => theSlide.Index != 0).Select(theSlide => theSlide.Sprite).Distinct().OrderBy(theName => theName));
+
+        string theUpperCase = Run(Home("カメラ/DSC0001.PNG:40x40"), "wait 3; show")[0];
+        Assert.Contains("40x40@0,0", Slides(theUpperCase).Select(theSlide => theSlide.Sprite));
     }
 }

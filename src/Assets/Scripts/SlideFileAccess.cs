@@ -101,7 +101,7 @@ public class SlideFileAccess : MonoBehaviour
             int theFileCount = theFile.Length;
             if (0 < theFileCount) {
                 for (int i0 = 0; i0 < theFileCount; ++i0) {
-                    string ext = Path.GetExtension(theFile[i0]);
+                    string ext = Path.GetExtension(theFile[i0]).ToLowerInvariant();
                     if (ext == ".jpg" || ext == ".jpeg" || ext == ".png") {
                         theFileSet.Add(theFile[i0]);
                     }
