@@ -128,10 +128,10 @@ public class SlideObjectController : MonoBehaviour
             float w_limitX, w_limitY;
             if (0.0f < theAngleLimit) {
                 w_angle = Random.Range(-theAngleLimit, theAngleLimit) * Mathf.Deg2Rad;
-                float w_hipot = Mathf.Sqrt(w_width * w_width + w_height * w_height);
+                float w_hypot = Mathf.Sqrt(w_width * w_width + w_height * w_height);
                 float w_atan = Mathf.Atan2(w_height, w_width);
-                w_squeeze = w_hipot * Mathf.Cos(w_atan - Mathf.Abs(w_angle));
-                w_stretch = w_hipot * Mathf.Sin(w_atan + Mathf.Abs(w_angle));
+                w_squeeze = w_hypot * Mathf.Cos(w_atan - Mathf.Abs(w_angle));
+                w_stretch = w_hypot * Mathf.Sin(w_atan + Mathf.Abs(w_angle));
             }
             else {
                 w_angle = 0.0f;

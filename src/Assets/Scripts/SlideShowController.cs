@@ -9,7 +9,7 @@ public class SlideShowController : MonoBehaviour
     [SerializeField] GameObject itsSlideObject;
     [SerializeField] Sprite itsTitleSprite, itsAbsentSprite;
 
-    SlideObjectController[] itsSlideArrey = new SlideObjectController[100];
+    SlideObjectController[] itsSlideArray = new SlideObjectController[100];
     Transform itsTransform;
     SlideFileAccess itsSlideFile;
     MouseTracker itsMouseTracker;
@@ -92,7 +92,7 @@ public class SlideShowController : MonoBehaviour
 
         yield return new WaitForSeconds(0.1f);
 
-        foreach (SlideObjectController theObject in itsSlideArrey) {
+        foreach (SlideObjectController theObject in itsSlideArray) {
             theObject?.ClearSlide();
         }
 
@@ -129,14 +129,14 @@ public class SlideShowController : MonoBehaviour
 
         yield return null;
 
-        foreach (SlideObjectController theObject in itsSlideArrey) {
+        foreach (SlideObjectController theObject in itsSlideArray) {
             theObject?.PresenceTest();
         }
 
         RaycastHit2D w_hit;
         for (int theIndexY = 0; theIndexY < theStepY; ++theIndexY) {
-            for (int theIndex = 0; theIndex < theStepX; ++theIndex) {
-                w_hit = Physics2D.Raycast(new Vector2(theIndex * 0.02f - theOffsetX, theIndexY * 0.02f - theOffsetY), itsZeroVector);
+            for (int theIndexX = 0; theIndexX < theStepX; ++theIndexX) {
+                w_hit = Physics2D.Raycast(new Vector2(theIndexX * 0.02f - theOffsetX, theIndexY * 0.02f - theOffsetY), itsZeroVector);
                 w_hit.collider?.GetComponent<SlideObjectController>()?.PresenceHit();
             }
             if ((theIndexY % theStepBreak) == 0) {
@@ -247,15 +247,15 @@ public class SlideShowController : MonoBehaviour
     {
         itsFileCount = itsSlideFile.SelectTarget(itsFileTarget);
         itsFileIndex = 0;
-        MakeRabdomTable();
+        MakeRandomTable();
     }
 
      void ShowTitle()
     {
         GameObject i_object = Instantiate(itsSlideObject, itsTransform);
         i_object.name = "SlideObject_00";
-        itsSlideArrey[0] = i_object.GetComponent<SlideObjectController>();
-        itsSlideArrey[0].ShowSlide(itsTitleSprite, 0.0f, true);
+        itsSlideArray[0] = i_object.GetComponent<SlideObjectController>();
+        itsSlideArray[0].ShowSlide(itsTitleSprite, 0.0f, true);
         itsNextSlideIndex = 1;
         StartCoroutine("CloseTitle");
     }
@@ -263,21 +263,21 @@ public class SlideShowController : MonoBehaviour
     IEnumerator CloseTitle()
     {
         yield return new WaitForSeconds(10.0f);
-        itsSlideArrey[0].FadeSlide();
+        itsSlideArray[0].FadeSlide();
     }
 
     void ShowNext()
     {
-        foreach (SlideObjectController theObject in itsSlideArrey) {
+        foreach (SlideObjectController theObject in itsSlideArray) {
             if (theObject != null) {
                 theObject.StepSlide();
             }
         }
 
-        if (itsSlideArrey[itsNextSlideIndex] == null) {
+        if (itsSlideArray[itsNextSlideIndex] == null) {
             GameObject i_object = Instantiate(itsSlideObject, itsTransform);
             i_object.name = "SlideObject_" + itsNextSlideIndex.ToString("D2");
-            itsSlideArrey[itsNextSlideIndex] = i_object.GetComponent<SlideObjectController>();
+            itsSlideArray[itsNextSlideIndex] = i_object.GetComponent<SlideObjectController>();
         }
 
         NextRandomTable(itsFileIndex);
@@ -286,7 +286,7 @@ public class SlideShowController : MonoBehaviour
         if (0 < itsFileCount) {
             theWorkSprite = itsSlideFile.GetSlide(itsRandomTable[itsFileIndex]);
         }
-        itsSlideArrey[itsNextSlideIndex].ShowSlide(theWorkSprite ?? itsAbsentSprite, 20.0f, false);
+        itsSlideArray[itsNextSlideIndex].ShowSlide(theWorkSprite ?? itsAbsentSprite, 20.0f, false);
         itsNextSlideIndex = (itsNextSlideIndex < 99) ? itsNextSlideIndex + 1 : 0;
     }
 
@@ -300,7 +300,7 @@ public class SlideShowController : MonoBehaviour
         }
     }
 
-    void MakeRabdomTable()
+    void MakeRandomTable()
     {
         if (0 < itsFileCount) {
             itsRandomTable = new int[itsFileCount];
@@ -351,7 +351,7 @@ public class SlideShowController : MonoBehaviour
 
     public void ClearSlide()
     {
-        foreach (SlideObjectController theObject in itsSlideArrey) {
+        foreach (SlideObjectController theObject in itsSlideArray) {
             theObject?.ClearSlide();
         }
         itsStartupCount = 7;
