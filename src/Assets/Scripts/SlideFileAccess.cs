@@ -29,7 +29,7 @@ public class SlideFileAccess : MonoBehaviour
             try {
                 itsEntryPath = Directory.GetDirectories(itsMasterPath);
             }
-            catch(Exception theException) {
+            catch(Exception) {
                 itsEntryPath = null;
             }
             if (itsEntryPath != null) {
@@ -38,7 +38,7 @@ public class SlideFileAccess : MonoBehaviour
                     itsMasterDirectoryStatus = 2;
                     itsEntryName = new string[itsEntryCount];
                     for (int i0 = 0; i0 < itsEntryCount; ++i0) {
-                        itsEntryName[i0] = (Path.GetFileNameWithoutExtension(itsEntryPath[i0])).Normalize();
+                        itsEntryName[i0] = Path.GetFileNameWithoutExtension(itsEntryPath[i0]).Normalize();
                     }
                 }
                 else {
@@ -57,7 +57,7 @@ public class SlideFileAccess : MonoBehaviour
             try {
                 Directory.CreateDirectory(itsMasterPath);
             }
-            catch(Exception theException) {
+            catch(Exception) {
                 itsMasterDirectoryStatus = 0;
             }
             AlertManager.ShowAlert(itsMasterDirectoryStatus == 0 ? "「貼り雑ぜ用」フォルダを作れません。" : "「貼り雑ぜ用」フォルダを作りました。");
@@ -94,7 +94,7 @@ public class SlideFileAccess : MonoBehaviour
         try {
             theFile = Directory.GetFiles(theDirectory);
         }
-        catch(Exception theException) {
+        catch(Exception) {
             theFile = null;
         }
         if (theFile != null) {
@@ -113,7 +113,7 @@ public class SlideFileAccess : MonoBehaviour
             try {
                 theDirectoryList = Directory.GetDirectories(theDirectory);
             }
-            catch(Exception theException) {
+            catch(Exception) {
                 theDirectoryList = null;
             }
             if (theDirectoryList != null) {
@@ -136,24 +136,23 @@ public class SlideFileAccess : MonoBehaviour
     {
         Sprite theSprite = null;
         if (0 <= theIndex && theIndex < itsSlideCount) {
-            byte[] i_file = null;
+            byte[] i_file;
             try {
                 i_file = File.ReadAllBytes(itsSlidePath[theIndex]);
             }
-            catch(Exception theException) {
+            catch(Exception) {
                 i_file = null;
             }
             if (i_file != null) {
-                Texture2D i_texture2d = null;
-                i_texture2d = new Texture2D(4, 4, TextureFormat.DXT5, false);
+                Texture2D i_texture2d = new Texture2D(4, 4, TextureFormat.DXT5, false);
                 i_texture2d.LoadImage(i_file);
-                if (i_texture2d != null && 32 <= i_texture2d.width && 32 <= i_texture2d.height) {
-                    Rect i_rect = new Rect(0f, 0f, (float)i_texture2d.width, (float)i_texture2d.height);
+                if (32 <= i_texture2d.width && 32 <= i_texture2d.height) {
+                    Rect i_rect = new Rect(0f, 0f, i_texture2d.width, i_texture2d.height);
                     theSprite = Sprite.Create(i_texture2d, i_rect, itsSpritePivot, 100f, 0, SpriteMeshType.FullRect);
                 }
             }
         }
-        itsInfoManager.SetFileName((Path.GetFileNameWithoutExtension(itsSlidePath[theIndex])).Normalize());
+        itsInfoManager.SetFileName(Path.GetFileNameWithoutExtension(itsSlidePath[theIndex]).Normalize());
         return theSprite;
     }
 }

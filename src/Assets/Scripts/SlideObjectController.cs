@@ -36,10 +36,10 @@ public class SlideObjectController : MonoBehaviour
             for (int i0 = 0; i0 < 3; ++i0) {
                 for (int i1 = 0; i1 < 3; ++i1) {
                     int w_index = i0 * 3 + i1;
-                    itsAreaL[w_index] = (float)i1 / 3.0f;
-                    itsAreaR[w_index] = (float)(i1 + 1) / 3.0f;
-                    itsAreaT[w_index] = (float)(i0 + 1) / 3.0f;
-                    itsAreaB[w_index] = (float)i0 / 3.0f;
+                    itsAreaL[w_index] = i1 / 3.0f;
+                    itsAreaR[w_index] = (i1 + 1) / 3.0f;
+                    itsAreaT[w_index] = (i0 + 1) / 3.0f;
+                    itsAreaB[w_index] = i0 / 3.0f;
                 }
             }
             MakeRandomTable();
@@ -54,7 +54,7 @@ public class SlideObjectController : MonoBehaviour
     static void MakeRandomTable()
     {
         int[] w_base = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
-        int[] w_result = new int[9];
+        int[] w_result = new int[itsAreaTableSize];
         itsAreaRandomTable = new int[] { 0, 8, 6, 2, 3, 5, 1, 7, 4 };
         int w_buffer;
         if (Random.value < 0.5){
@@ -71,10 +71,10 @@ public class SlideObjectController : MonoBehaviour
         if (Random.value < 0.5) {
             w_buffer = w_base[2]; w_base[2] = w_base[8]; w_base[8] = w_buffer;
         }
-        for (int i0 = 0; i0 < 9; ++i0) {
+        for (int i0 = 0; i0 < itsAreaTableSize; ++i0) {
             w_result[i0] = w_base[itsAreaRandomTable[i0]];
         }
-        for (int i1 = 0; i1 < 9; ++i1) {
+        for (int i1 = 0; i1 < itsAreaTableSize; ++i1) {
             itsAreaRandomTable[i1] = w_result[i1];
         }
      }
@@ -197,7 +197,7 @@ public class SlideObjectController : MonoBehaviour
     {
         if (itsAge < 98) {
             if (itsGoawayFlag) {
-                itsTransform.Translate(itsStepUnit * (float)(98 - itsAge));
+                itsTransform.Translate(itsStepUnit * (98 - itsAge));
                 itsAge = 98;
             }
             else {
