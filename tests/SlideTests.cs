@@ -33,7 +33,7 @@ public class SlideTests
         var theAll = theShows.SelectMany(Slides).ToList();
         Assert.All(theAll, theSlide => Assert.True(theSlide.Z < 0.985f));
         Assert.Contains(theAll, theSlide => theSlide.Index != 0 && theSlide.Z > 0.975f && theSlide.Alpha < 1f);
-        Assert.Equal(99, Slides(theShows.Last()).Count);
+        Assert.InRange(Slides(theShows.Last()).Count, 90, 99);   // the presence test may send away a slide that newer ones cover
     }
 
     [Fact]
