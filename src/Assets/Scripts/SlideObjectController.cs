@@ -123,31 +123,31 @@ public class SlideObjectController : MonoBehaviour
             w_scale = 1.0f;
         }
         else {
-            float w_squeeze;
-            float w_stretch;
+            float w_boundWidth;
+            float w_boundHeight;
             float w_limitX, w_limitY;
             if (0.0f < theAngleLimit) {
                 w_angle = Random.Range(-theAngleLimit, theAngleLimit) * Mathf.Deg2Rad;
                 float w_hypot = Mathf.Sqrt(w_width * w_width + w_height * w_height);
                 float w_atan = Mathf.Atan2(w_height, w_width);
-                w_squeeze = w_hypot * Mathf.Cos(w_atan - Mathf.Abs(w_angle));
-                w_stretch = w_hypot * Mathf.Sin(w_atan + Mathf.Abs(w_angle));
+                w_boundWidth = w_hypot * Mathf.Cos(w_atan - Mathf.Abs(w_angle));
+                w_boundHeight = w_hypot * Mathf.Sin(w_atan + Mathf.Abs(w_angle));
             }
             else {
                 w_angle = 0.0f;
-                w_squeeze = w_width;
-                w_stretch = w_height;
+                w_boundWidth = w_width;
+                w_boundHeight = w_height;
             }
-            w_scale = Mathf.Min(itsMaxWidth / w_squeeze, itsMaxHeight / w_stretch);
+            w_scale = Mathf.Min(itsMaxWidth / w_boundWidth, itsMaxHeight / w_boundHeight);
             if (w_scale < 1.0f) {
-                w_squeeze *= w_scale;
-                w_stretch *= w_scale;
+                w_boundWidth *= w_scale;
+                w_boundHeight *= w_scale;
             }
             else {
                 w_scale = 1.0f;
             }
-            w_limitX = (Screen.width - w_squeeze) * 0.5f;
-            w_limitY = (Screen.height - w_stretch) * 0.5f;
+            w_limitX = (Screen.width - w_boundWidth) * 0.5f;
+            w_limitY = (Screen.height - w_boundHeight) * 0.5f;
             w_center = RandomCenterPosition(w_limitX, w_limitY);
         }
         itsTransform.position = w_center;

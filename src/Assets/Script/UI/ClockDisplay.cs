@@ -11,7 +11,7 @@ public class ClockDisplay : MonoBehaviour
 	[SerializeField] private Image      itsColonImage;
 	[SerializeField] private Image      itsBackdropImage;
 
-	[SerializeField] private BackdropManager itsBackdrop;	// to get current side-step number
+	[SerializeField] private BackdropManager itsBackdrop;	// to get current backdrop index
 	[SerializeField] private Color[] itsDigitColor;			// color table
 	[SerializeField] private Color[] itsBackdropColor;		// color table
 

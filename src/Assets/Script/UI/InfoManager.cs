@@ -71,7 +71,7 @@ public class InfoManager : MonoBehaviour
 		itsTextField.text = itsSlideInfo + itsFileName + " (" + itsFileCounter.ToString() + ")";
 	}
 
-	public void SetSlideCount(int theSlideCount, float theLoadTime)		// made from SlideShowController.SlideGeneration(1st only) and .UpdateSlide()
+	public void SetSlideCount(int theSlideCount, float theLoadTime)		// called from SlideFileAccess.SelectTarget()
 	{
 		itsSlideInfo = theSlideCount.ToString() + " files / " + Mathf.RoundToInt(theLoadTime * 1000f).ToString() + "ms > ";
 		itsFileCounter = 0;
